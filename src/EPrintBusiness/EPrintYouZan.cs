@@ -1,5 +1,4 @@
 using Torvoza.Core;
-using Torvoza.Eip.BusinessCommon;
 using Torvoza.Kingshop.EWaybillPrint.EPrintCommon;
 using Torvoza.Kingshop.EWaybillPrint.EPrintFactory;
 using Torvoza.Kingshop.Agent;
@@ -54,26 +53,6 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintBusiness
             DataTable dt = KS2_ExpressEBill.FillExpressEBillNew(dsRetailOrderID, EBillType, "").Result.Tables[0];
          
             return dt;
-        }
-
-        public static void AddSFApiInfo(DataSet dsRetailOrderID)
-        {
-            DataTable dtSFApiInfo = new DataTable("SFApiInfo");
-            dtSFApiInfo.Columns.Add("SFUrl");
-            dtSFApiInfo.Columns.Add("AccessCode");
-            dtSFApiInfo.Columns.Add("CheckWork");
-            dtSFApiInfo.Columns.Add("CustID");
-            dtSFApiInfo.Columns.Add("ExpressType");
-            dtSFApiInfo.Columns.Add("CodBank");
-            DataRow drSFApiInfo = dtSFApiInfo.NewRow();
-            drSFApiInfo["SFUrl"] = System.Configuration.ConfigurationManager.AppSettings["SFUrl"].ConvertToString();
-            drSFApiInfo["AccessCode"] = System.Configuration.ConfigurationManager.AppSettings["AccessCode"].ConvertToString();
-            drSFApiInfo["CheckWork"] = System.Configuration.ConfigurationManager.AppSettings["CheckWork"].ConvertToString();
-            drSFApiInfo["CustID"] = System.Configuration.ConfigurationManager.AppSettings["CustID"].ConvertToString();
-            drSFApiInfo["ExpressType"] = System.Configuration.ConfigurationManager.AppSettings["ExpressType"].ConvertToString();
-            drSFApiInfo["CodBank"] = System.Configuration.ConfigurationManager.AppSettings["CodBank"].ConvertToString();
-            dtSFApiInfo.Rows.Add(drSFApiInfo);
-            dsRetailOrderID.Tables.Add(dtSFApiInfo);
         }
     }
 }

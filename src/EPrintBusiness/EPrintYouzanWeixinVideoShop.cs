@@ -1,5 +1,4 @@
 using Torvoza.Core;
-using Torvoza.Eip.BusinessCommon;
 using Torvoza.Kingshop.EWaybillPrint.EPrintCommon;
 using Torvoza.Kingshop.EWaybillPrint.EPrintFactory;
 using Torvoza.Kingshop.Agent;

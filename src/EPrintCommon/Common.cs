@@ -1,14 +1,9 @@
-using DevExpress.Data.Extensions;
 using DevExpress.XtraEditors;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using PdfiumViewer;
 using Torvoza.Agent;
 using Torvoza.Common.Generic.Entity;
 using Torvoza.Core;
-using Torvoza.Eip.BusinessCommon;
-using Torvoza.Eip.BusinessCommon.MessageBox;
-using Torvoza.Eip.BusinessControl.UserControl;
 using Torvoza.Fgs.Agent;
 using Torvoza.Kingshop.Agent;
 using Torvoza.Kingshop.EWaybillPrintEx;
