@@ -42,7 +42,7 @@ namespace DevExpress.Utils
             ClientSize = new Size(360, 60);
             Controls.Add(new Label { Text = caption, Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleCenter });
             Show();
-            Refresh();
+            Application.DoEvents();
         }
     }
 }

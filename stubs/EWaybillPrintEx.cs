@@ -51,7 +51,7 @@ namespace Torvoza.Kingshop.EWaybillPrintEx
 namespace Torvoza.Kingshop.EWaybillPrintEx.JingDong
 {
     /// <summary>
-    /// 京东云打印组件: 打印时送往打印机; 预览时每张面单回一张 base64 PNG 图片。结果稍后经 printSuccessCallback 返回
+    /// 京东云打印组件: 打印时送往打印机 (未指定打印机时回报失败); 预览时每张面单回一张 base64 PNG 图片。结果稍后经 printSuccessCallback 返回
     /// </summary>
     public class JingDongPrintCloud
     {
@@ -64,6 +64,11 @@ namespace Torvoza.Kingshop.EWaybillPrintEx.JingDong
             Task.Run(() =>
             {
                 List<string> pictures = null;
+                if (doPrint && string.IsNullOrEmpty(printerName))
+                {
+                    printSuccessCallback?.Invoke(false, "未指定打印机", null);
+                    return;
+                }
                 if (doPrint)
                 {
                     Console.WriteLine("京东云打印: " + string.Join(",", expressNos) + " -> " + printerName);
@@ -80,7 +85,7 @@ namespace Torvoza.Kingshop.EWaybillPrintEx.JingDong
         {
             using (Bitmap bitmap = new Bitmap(400, 600))
             using (Graphics g = Graphics.FromImage(bitmap))
-            using (Font font = new Font(FontFamily.GenericSansSerif, 20))
+            using (Font font = new Font(FontFamily.GenericSansSerif, 14))
             using (MemoryStream ms = new MemoryStream())
             {
                 g.Clear(Color.White);

@@ -25,14 +25,14 @@ namespace Torvoza.Fgs.Agent
             return ds;
         });
 
-        internal static DataTable Orders
+        internal static DataTable Table(string tableName)
         {
-            get { return data.Value.Tables["KS2_RetailOrder"]; }
+            return data.Value.Tables[tableName];
         }
 
         internal static DataRow FindOrder(object retailOrderID)
         {
-            return Orders.Rows.Find(retailOrderID.ConvertToString());
+            return Table("KS2_RetailOrder").Rows.Find(retailOrderID.ConvertToString());
         }
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace Torvoza.Fgs.Agent
         /// </summary>
         internal static DataTable Query(string tableName, string columns, string condition)
         {
-            DataTable source = data.Value.Tables[tableName];
+            DataTable source = Table(tableName);
             string filter = Regex.Replace(condition ?? "", @"^\s*AND\s+", "", RegexOptions.IgnoreCase);
             DataTable result = source.Clone();
             foreach (DataRow row in source.Select(filter))
