@@ -13,9 +13,8 @@ namespace DevExpress.Utils
 {
     public enum DefaultBoolean
     {
-        True,
-        False,
-        Default
+        Default,
+        True
     }
 
     public enum FormatType
