@@ -93,6 +93,7 @@ namespace Torvoza.Kingshop.EWaybillPrint
                 {
                     BusinessCommon.ShowMessage("预约取件时间必须大于当前时间 !", "提示", MessageBoxIcon.Asterisk);
                     deAppointmentTime.Focus();
+                    e.Cancel = true;
                 }
             }
             else

@@ -101,9 +101,12 @@ namespace Torvoza.Kingshop.EWaybillPrint
             {
                 for (int i = 0; i < ListAddress.Count; i++)
                 {
-                    Stream s = WebRequest.Create(ListAddress[i]).GetResponse().GetResponseStream(); //根据URL格式创建图片
-                    Bitmap loBMP = Image.FromStream(s) as Bitmap; //创建图片对象
-                    this.showPictureControl(i, loBMP);
+                    using (WebResponse response = WebRequest.Create(ListAddress[i]).GetResponse())
+                    using (Stream s = response.GetResponseStream()) //根据URL格式创建图片
+                    {
+                        Bitmap loBMP = Image.FromStream(s) as Bitmap; //创建图片对象
+                        this.showPictureControl(i, loBMP);
+                    }
                 }
             }
             else if (showType == 1)

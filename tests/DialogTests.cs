@@ -59,12 +59,14 @@ namespace EWaybillPrint.Tests
             TestKit.CloseMessage(x => seen += x);
             using (frmAppointmentTime form = new frmAppointmentTime())
             {
+                bool valid = true;
                 ShowAppointment(form, true, (x, date) =>
                 {
                     date.Text = "2020-01-01 10:00";
-                    x.ValidateChildren();
+                    valid = x.ValidateChildren();
                 });
                 Assert.Equal("提示:预约取件时间必须大于当前时间 !", seen);
+                Assert.False(valid);
             }
         }
 
@@ -81,6 +83,10 @@ namespace EWaybillPrint.Tests
             }).ToList();
             preview.Show();
             Assert.Equal(new[] { "第1页", "第2页", "第3页" }, TestKit.Pages(preview, 3));
+            foreach (string file in Directory.GetFiles(folder, "*.png"))
+            {
+                File.Open(file, FileMode.Open, FileAccess.Write, FileShare.None).Dispose(); //读完的图片不再占用
+            }
             Panel panel = (Panel)preview.Controls["panel1"];
             int top = panel.VerticalScroll.Value;
             typeof(Control).GetMethod("OnMouseWheel", BindingFlags.NonPublic | BindingFlags.Instance)

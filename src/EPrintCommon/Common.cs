@@ -506,11 +506,10 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintCommon
         public static Image ConvertBase64ToImage(string base64String)
         {
             var imageBytes = Convert.FromBase64String(base64String);
-            using (MemoryStream ms = new MemoryStream(imageBytes, 0, imageBytes.Length))
-            {
-                ms.Write(imageBytes, 0, imageBytes.Length);
-                return Image.FromStream(ms, true);
-            }
+            //图片在其生命周期内都要读取这个流, 不能释放
+            MemoryStream ms = new MemoryStream(imageBytes, 0, imageBytes.Length);
+            ms.Write(imageBytes, 0, imageBytes.Length);
+            return Image.FromStream(ms, true);
         }
         /// <summary>
         /// 针对不同的channelID设置EType值
@@ -576,7 +575,8 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintCommon
                     Bitmap bmp = new Bitmap(bmpRect.Width, bmpRect.Height);
                     Graphics g = Graphics.FromImage(bmp);
 
-                    object unknown = Marshal.QueryInterface(Marshal.GetIUnknownForObject(pUnknown), ref UnsafeNativeMethods.IID_IViewObject, out intPtr);
+                    IntPtr pUnk = Marshal.GetIUnknownForObject(pUnknown);
+                    object unknown = Marshal.QueryInterface(pUnk, ref UnsafeNativeMethods.IID_IViewObject, out intPtr);
 
                     try
                     {
@@ -587,6 +587,13 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintCommon
                     {
                         Console.WriteLine(ex.Message);
                         throw ex;
+                    }
+                    finally
+                    {
+                        //释放 GetIUnknownForObject 与 QueryInterface 增加的引用计数
+                        if (intPtr != IntPtr.Zero)
+                            Marshal.Release(intPtr);
+                        Marshal.Release(pUnk);
                     }
                     g.Dispose();
                     return bmp;
