@@ -33,12 +33,12 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintBusiness
             table.TableName = "KS2_Print";
             foreach (DataRow row in rows)
             {
-                DataRow row2 = table.NewRow();
+                DataRow newRow = table.NewRow();
                 foreach (DataColumn column in table.Columns)
                 {
-                    row2[column.ColumnName] = row[column.ColumnName];
+                    newRow[column.ColumnName] = row[column.ColumnName];
                 }
-                table.Rows.Add(row2);
+                table.Rows.Add(newRow);
             }
             set.Tables.Add(table);
             return set;
@@ -47,27 +47,27 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintBusiness
         public virtual ResultDataTable FillExpressEBill(DataRow[] selectedRows)
         {
             ResultDataTable table = new ResultDataTable();
-            DataTable table2 = new DataTable("dtRetailOrderID");
-            table2.Columns.Add("RetailOrderID");
+            DataTable dtRetailOrderID = new DataTable("dtRetailOrderID");
+            dtRetailOrderID.Columns.Add("RetailOrderID");
             DataSet dsRetailOrderID = new DataSet();
-            dsRetailOrderID.Tables.Add(table2);
+            dsRetailOrderID.Tables.Add(dtRetailOrderID);
             this.HandleAppointmentTime(selectedRows, dsRetailOrderID);
-            bool flag = selectedRows[0].Table.Columns.Contains("ExpressNo");
+            bool hasExpressNo = selectedRows[0].Table.Columns.Contains("ExpressNo");
             foreach (DataRow row in selectedRows)
             {
-                if (flag && (Common.GetStringTrimEnd(row["ExpressNo"]).Length > 0))
+                if (hasExpressNo && (Common.GetStringTrimEnd(row["ExpressNo"]).Length > 0))
                 {
                     continue;
                 }
-                DataRow row2 = table2.NewRow();
-                row2["RetailOrderID"] = row["RetailOrderID"];
-                table2.Rows.Add(row2);
+                DataRow newRow = dtRetailOrderID.NewRow();
+                newRow["RetailOrderID"] = row["RetailOrderID"];
+                dtRetailOrderID.Rows.Add(newRow);
             }
-            string str = this.CallService(dsRetailOrderID);
-            if (!string.IsNullOrEmpty(str))
+            string message = this.CallService(dsRetailOrderID);
+            if (!string.IsNullOrEmpty(message))
             {
                 table.Code = 500;
-                table.Message = str;
+                table.Message = message;
             }
             return table;
         }
@@ -75,21 +75,21 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintBusiness
         public virtual ResultDataTable FillExpressEBillNew(DataRow[] selectedRows)
         {
             ResultDataTable table = new ResultDataTable();
-            DataTable table2 = new DataTable("dtRetailOrderID");
-            table2.Columns.Add("RetailOrderID");
+            DataTable dtRetailOrderID = new DataTable("dtRetailOrderID");
+            dtRetailOrderID.Columns.Add("RetailOrderID");
             DataSet dsRetailOrderID = new DataSet();
-            dsRetailOrderID.Tables.Add(table2);
+            dsRetailOrderID.Tables.Add(dtRetailOrderID);
             this.HandleAppointmentTime(selectedRows, dsRetailOrderID);
-            bool flag = selectedRows[0].Table.Columns.Contains("ExpressNo");
+            bool hasExpressNo = selectedRows[0].Table.Columns.Contains("ExpressNo");
             foreach (DataRow row in selectedRows)
             {
-                if (flag && (Common.GetStringTrimEnd(row["ExpressNo"]).Length > 0))
+                if (hasExpressNo && (Common.GetStringTrimEnd(row["ExpressNo"]).Length > 0))
                 {
                     continue;
                 }
-                DataRow row2 = table2.NewRow();
-                row2["RetailOrderID"] = row["RetailOrderID"];
-                table2.Rows.Add(row2);
+                DataRow newRow = dtRetailOrderID.NewRow();
+                newRow["RetailOrderID"] = row["RetailOrderID"];
+                dtRetailOrderID.Rows.Add(newRow);
             }
             table.Result = this.CallServiceNew(dsRetailOrderID);
             return table;
@@ -136,30 +136,30 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintBusiness
             {
                 set = KS2_RetailOrderExpressPrint.GetExpressPrintBillCustomerByRetailOrderID(printSet, GlobalObject.UserID);
             }
-            DataTable allRetailOrderPrintInfoExpressByRetailOrderID = VIPMarketPlaceSafeLog.GetEmptyDataTableForReceiverInfo();
+            DataTable dtReceiverInfo = VIPMarketPlaceSafeLog.GetEmptyDataTableForReceiverInfo();
             foreach (DataRow row in set.Tables[0].Rows)
             {
-                if ((ConvertService.ConvertToInt(row["销售类型"]) == 2) || (ConvertService.ConvertToInt(row["平台编号"]) != 0x23))
+                if ((ConvertService.ConvertToInt(row["销售类型"]) == 2) || (ConvertService.ConvertToInt(row["平台编号"]) != 35))
                 {
                     continue;
                 }
-                DataRow row2 = allRetailOrderPrintInfoExpressByRetailOrderID.NewRow();
-                row2["RetailOrderID"] = row["零售订单号"];
-                allRetailOrderPrintInfoExpressByRetailOrderID.Rows.Add(row2);
+                DataRow newRow = dtReceiverInfo.NewRow();
+                newRow["RetailOrderID"] = row["零售订单号"];
+                dtReceiverInfo.Rows.Add(newRow);
             }
-            if (allRetailOrderPrintInfoExpressByRetailOrderID.Rows.Count > 0)
+            if (dtReceiverInfo.Rows.Count > 0)
             {
-                DataTable table4 = VIPMarketPlaceSafeLog.DecryptReceiverInfo(allRetailOrderPrintInfoExpressByRetailOrderID);
-                if ((table4 != null) && (table4.Rows.Count > 0))
+                DataTable dtDecrypted = VIPMarketPlaceSafeLog.DecryptReceiverInfo(dtReceiverInfo);
+                if ((dtDecrypted != null) && (dtDecrypted.Rows.Count > 0))
                 {
-                    foreach (DataRow row3 in table4.Rows)
+                    foreach (DataRow receiverRow in dtDecrypted.Rows)
                     {
-                        foreach (DataRow row4 in set.Tables[0].Select("零售订单号='" + ((row3["RetailOrderID"] == null) ? null : row3["RetailOrderID"].ToString().Replace("'", "''")) + "'"))
+                        foreach (DataRow printRow in set.Tables[0].Select("零售订单号='" + receiverRow["RetailOrderID"]?.ToString().Replace("'", "''") + "'"))
                         {
-                            row4["收件人手机"] = row3["ReceiverMobile"];
-                            row4["收件人电话"] = row3["ReceiverPhone"];
-                            row4["收件人姓名"] = row3["ReceiverName"];
-                            row4["收件人详细地址"] = row3["ReceiverAddress"];
+                            printRow["收件人手机"] = receiverRow["ReceiverMobile"];
+                            printRow["收件人电话"] = receiverRow["ReceiverPhone"];
+                            printRow["收件人姓名"] = receiverRow["ReceiverName"];
+                            printRow["收件人详细地址"] = receiverRow["ReceiverAddress"];
                         }
                     }
                 }
@@ -287,29 +287,29 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintBusiness
 
         private void HandleAppointmentTime(DataRow[] selectedRows, DataSet dsRetailOrderID)
         {
-            bool flag = false;
-            DataTable table = new DataTable("ExpressExpandInfo");
-            table.Columns.Add("AppointmentTime");
+            bool hasKYSY = false;
+            DataTable dtExpandInfo = new DataTable("ExpressExpandInfo");
+            dtExpandInfo.Columns.Add("AppointmentTime");
             foreach (DataRow row in selectedRows)
             {
-                if ((ConvertService.ConvertToInt(row["EExpressType"]) == 0x4b) && ConvertService.ConvertToString(row["LogisticsID"]).Equals("KYSY", StringComparison.InvariantCultureIgnoreCase))
+                if ((ConvertService.ConvertToInt(row["EExpressType"]) == 75) && ConvertService.ConvertToString(row["LogisticsID"]).Equals("KYSY", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    flag = true;
+                    hasKYSY = true;
                     break;
                 }
             }
-            if (flag)
+            if (hasKYSY)
             {
-                frmAppointmentTime time = new frmAppointmentTime();
-                if (time.ShowDialog() == DialogResult.OK)
+                frmAppointmentTime frm = new frmAppointmentTime();
+                if (frm.ShowDialog() == DialogResult.OK)
                 {
-                    DateTime time2;
-                    string s = time._AppointmentTime;
-                    if (!(string.IsNullOrWhiteSpace(s) || !DateTime.TryParse(s, out time2)))
+                    DateTime dtAppointmentTime;
+                    string appointmentTime = frm._AppointmentTime;
+                    if (!string.IsNullOrWhiteSpace(appointmentTime) && DateTime.TryParse(appointmentTime, out dtAppointmentTime))
                     {
-                        table.Rows.Add(new object[0]);
-                        table.Rows[0]["AppointmentTime"] = s;
-                        dsRetailOrderID.Tables.Add(table);
+                        dtExpandInfo.Rows.Add();
+                        dtExpandInfo.Rows[0]["AppointmentTime"] = appointmentTime;
+                        dsRetailOrderID.Tables.Add(dtExpandInfo);
                     }
                 }
             }
