@@ -4,6 +4,7 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintBusiness
     using Torvoza.Fgs.Agent;
     using Torvoza.Kingshop.Agent;
     using Torvoza.Kingshop.EWaybillPrint.EPrintCommon;
+    using Torvoza.Kingshop.EWaybillPrintEx;
     using ReportManager;
     using System;
     using System.Collections.Generic;
@@ -28,18 +29,18 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintBusiness
                 this.ps.flag = false;
                 this.ps.status = true;
                 this.ps.message = "";
-                Cache.JingDongPrint.printSuccessCallback = new EWaybillPrintEx.JingDong.JingDongPrintCloud.PrintSuccessCallback(this.printSuccessCallback);
-                bool doProRary = (OpMode == OperationMode.PRINT) || (OpMode == OperationMode.AGAIN);
-                table = new EPrintJDWuLiu().JingDongPrintCloud(ds, printerName, doProRary, true);
+                Cache.JingDongPrint.printSuccessCallback = this.printSuccessCallback;
+                bool doPrint = (OpMode == OperationMode.PRINT) || (OpMode == OperationMode.AGAIN);
+                table = new EPrintJDWuLiu().JingDongPrintCloud(ds, printerName, doPrint, true);
                 if (table.Code == 0)
                 {
-                    int num = 70;
+                    int waitTimes = 70;
                     do
                     {
-                        num--;
+                        waitTimes--;
                         Thread.Sleep(200);
                     }
-                    while (!this.ps.flag && (num > 0));
+                    while (!this.ps.flag && (waitTimes > 0));
                     if (!this.ps.status)
                     {
                         table.Code = 500;
@@ -53,46 +54,46 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintBusiness
                 }
                 return table;
             }
-            bool flag2 = ((OpMode == OperationMode.PrintExpressAndDelivery) || (OpMode == OperationMode.AgainExpressAndDelivery)) || (OpMode == OperationMode.PrintViewExpressAndDelivery);
-            string str = string.Empty;
-            string str2 = ConvertService.ConvertToString(Generic.GetScaleData("KS2_Logistics", "LogisticsID", lgcId, "JDCpCode"));
-            string str3 = "0";
-            DataTable table2 = KS2_Commons.GetCustomTableColumns("KS2_LogisticsEExpressAdd", "LogisticsID,EExpressType", lgcId + ",2", "TemplateType").Result.Tables[0];
-            if (table2.Rows.Count > 0)
+            bool isExpressAndDelivery = ((OpMode == OperationMode.PrintExpressAndDelivery) || (OpMode == OperationMode.AgainExpressAndDelivery)) || (OpMode == OperationMode.PrintViewExpressAndDelivery);
+            string repFile = string.Empty;
+            string jdCpCode = ConvertService.ConvertToString(Generic.GetScaleData("KS2_Logistics", "LogisticsID", lgcId, "JDCpCode"));
+            string templateType = "0";
+            DataTable dtTemplateType = KS2_Commons.GetCustomTableColumns("KS2_LogisticsEExpressAdd", "LogisticsID,EExpressType", lgcId + ",2", "TemplateType").Result.Tables[0];
+            if (dtTemplateType.Rows.Count > 0)
             {
-                str3 = ConvertService.ConvertToString(table2.Rows[0]["TemplateType"]);
+                templateType = ConvertService.ConvertToString(dtTemplateType.Rows[0]["TemplateType"]);
             }
-            if (str2.Trim().ToUpper() == "SF")
+            if (jdCpCode.Trim().ToUpper() == "SF")
             {
-                str = Application.StartupPath + @"\PrintSchema\ReportSchema\JDSFExpressNoPrint.repx";
-                if (flag2)
+                repFile = Application.StartupPath + @"\PrintSchema\ReportSchema\JDSFExpressNoPrint.repx";
+                if (isExpressAndDelivery)
                 {
-                    str = Application.StartupPath + @"\PrintSchema\ReportSchema\JDSFExpressNoPrintAndDelivery.repx";
+                    repFile = Application.StartupPath + @"\PrintSchema\ReportSchema\JDSFExpressNoPrintAndDelivery.repx";
                 }
             }
-            else if (str3 == "6")
+            else if (templateType == "6")
             {
-                str = Application.StartupPath + @"\PrintSchema\ReportSchema\JDExpressNoPrint_SingleSection.repx";
-                if (flag2)
+                repFile = Application.StartupPath + @"\PrintSchema\ReportSchema\JDExpressNoPrint_SingleSection.repx";
+                if (isExpressAndDelivery)
                 {
-                    str = Application.StartupPath + @"\PrintSchema\ReportSchema\JDExpressNoPrintAndDelivery.repx";
+                    repFile = Application.StartupPath + @"\PrintSchema\ReportSchema\JDExpressNoPrintAndDelivery.repx";
                 }
             }
             else
             {
-                str = Application.StartupPath + @"\PrintSchema\ReportSchema\JDExpressNoPrint.repx";
-                if (flag2)
+                repFile = Application.StartupPath + @"\PrintSchema\ReportSchema\JDExpressNoPrint.repx";
+                if (isExpressAndDelivery)
                 {
-                    str = Application.StartupPath + @"\PrintSchema\ReportSchema\JDExpressNoPrintAndDelivery.repx";
+                    repFile = Application.StartupPath + @"\PrintSchema\ReportSchema\JDExpressNoPrintAndDelivery.repx";
                 }
             }
             if (((OpMode == OperationMode.PRINT) || (OpMode == OperationMode.AGAIN)) || ((OpMode == OperationMode.PrintExpressAndDelivery) || (OpMode == OperationMode.AgainExpressAndDelivery)))
             {
-                SizeManager.Print(str, ds, false, printerName);
+                SizeManager.Print(repFile, ds, false, printerName);
             }
             else if ((OpMode == OperationMode.PRINTVIEW) || (OpMode == OperationMode.PrintViewExpressAndDelivery))
             {
-                SizeManager.Preview(str, ds);
+                SizeManager.Preview(repFile, ds);
             }
             return table;
         }
@@ -102,18 +103,16 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintBusiness
             if (this.ps.preivewAddress != null)
             {
                 frmShowPreview preview = new frmShowPreview();
-                preview.showType = 1;
-                this.ps.preivewAddress.ForEach(delegate(string x) {
-                    preview.AddPictureToList(Common.ConvertBase64ToImage(x));
-                });
+                preview.showType = (int)PrintShowPriviewEnum.单张显示;
+                this.ps.preivewAddress.ForEach(x => preview.AddPictureToList(Common.ConvertBase64ToImage(x)));
                 preview.Show();
             }
         }
 
-        public void printSuccessCallback(bool flag, string message, List<string> preivewAddress)
+        public void printSuccessCallback(bool status, string message, List<string> preivewAddress)
         {
             this.ps.flag = true;
-            this.ps.status = flag;
+            this.ps.status = status;
             this.ps.message = message;
             this.ps.preivewAddress = preivewAddress;
         }
