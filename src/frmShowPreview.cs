@@ -48,7 +48,7 @@ namespace Torvoza.Kingshop.EWaybillPrint
             formHeight = this.Height;
             if (formWidth > picWidth)
             {
-                picHeight = ConvertService.ConvertToInt(formHeight - 80);
+                picHeight = formHeight - 80;
                 picWidth = ConvertService.ConvertToInt(formHeight / 1.8);
             }
             showImg = new ShowImgInvoke(ShowImgList);
@@ -129,7 +129,7 @@ namespace Torvoza.Kingshop.EWaybillPrint
                 picWidth1 = (int)Math.Floor(picWidth1 / bi);
                 picHeight1 = (int)Math.Floor(picHeight1 / bi);
             }
-            backWidth = ConvertService.ConvertToInt((formWidth - picWidth1) / 2);
+            backWidth = (formWidth - picWidth1) / 2;
             Image showImage = new Bitmap(picWidth1, picHeight1);//创建画布
             Graphics g = Graphics.FromImage(showImage);//创建 Graphics 对象
             g.InterpolationMode = InterpolationMode.HighQualityBicubic;//设置高质量插值法

@@ -60,10 +60,8 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintCommon
 
 
                         {
-                            var imageOriginalWidth = ConvertService.ConvertToInt(pi.ImageOriginalWidth);
-                            var imageOriginalHeight = ConvertService.ConvertToInt(pi.ImageOriginalHeight);
-                            var imageCurrentWidth = ConvertService.ConvertToInt(pi.ImageCurrentWidth);
-                            var imageCurrentHeight = ConvertService.ConvertToInt(pi.ImageCurrentHeight);
+                            var imageCurrentWidth = pi.ImageCurrentWidth;
+                            var imageCurrentHeight = pi.ImageCurrentHeight;
 
                             e.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
 
@@ -75,9 +73,7 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintCommon
 
                             Rectangle destRect = new Rectangle(0, 0, e.PageBounds.Width, e.PageBounds.Height);
                             Rectangle srcRect = new Rectangle(0, 0, imageCurrentWidth, imageCurrentHeight);  //将当前打印图的大小转换为目标大小
-                            var srcUnit = GraphicsUnit.World;
-
-                            srcUnit = GraphicsUnit.Pixel;
+                            var srcUnit = GraphicsUnit.Pixel;
                             e.Graphics.DrawImage(pi.PrintImg, destRect, srcRect, srcUnit);
                         }
 
@@ -146,9 +142,8 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintCommon
 
             var bitMap = snapshot.TakeSnapshot(webBrowser.ActiveXInstance, new Rectangle(0, 0, webCurrentWidth, webCurrentHeight));
 
-            var returnImage = (Image)bitMap;
             webBrowser.Dispose();
-            return returnImage;
+            return bitMap;
         }
 
         /// <summary>
@@ -576,7 +571,7 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintCommon
                     Graphics g = Graphics.FromImage(bmp);
 
                     IntPtr pUnk = Marshal.GetIUnknownForObject(pUnknown);
-                    object unknown = Marshal.QueryInterface(pUnk, ref UnsafeNativeMethods.IID_IViewObject, out intPtr);
+                    Marshal.QueryInterface(pUnk, ref UnsafeNativeMethods.IID_IViewObject, out intPtr);
 
                     try
                     {
