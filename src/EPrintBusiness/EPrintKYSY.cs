@@ -18,8 +18,7 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintBusiness
         public override string CallService(DataSet dsRetailOrderID)
         {
             // 这里直接获取保存打印数据到零售流水表中msg_info字段
-            string retdata = Torvoza.Kingshop.Agent.KS2_ExpressEBill.FillExpressEBill(dsRetailOrderID, EBillType);
-            return retdata;
+            return KS2_ExpressEBill.FillExpressEBill(dsRetailOrderID, EBillType);
         }
 
         public override ResultDataTable Print(DataSet ds, string printerName, OperationMode OpMode, string lgcId)
@@ -32,8 +31,7 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintBusiness
                 resultDataTable.Message = "跨越速运电子面单暂不支持预览!";
                 return resultDataTable;
             }
-            resultDataTable = KYSYPrintCloud(ds, printerName);
-            return resultDataTable;
+            return KYSYPrintCloud(ds, printerName);
         }
 
         #region 强制使用云打印接口 (先不支持预览,打印两联合一)

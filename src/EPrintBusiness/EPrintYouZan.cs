@@ -39,9 +39,7 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintBusiness
             dtSFApiInfo.Rows.Add(drSFApiInfo);
             dsRetailOrderID.Tables.Add(dtSFApiInfo);
             
-            string dd = KS2_ExpressEBill.FillExpressEBill(dsRetailOrderID, EBillType);
-
-            return dd;
+            return KS2_ExpressEBill.FillExpressEBill(dsRetailOrderID, EBillType);
         }
 
         //新版本接口
@@ -50,9 +48,7 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintBusiness
             AddSFApiInfo(dsRetailOrderID);
    
             //新版本接口
-            DataTable dt = KS2_ExpressEBill.FillExpressEBillNew(dsRetailOrderID, EBillType, "").Result.Tables[0];
-         
-            return dt;
+            return KS2_ExpressEBill.FillExpressEBillNew(dsRetailOrderID, EBillType, "").Result.Tables[0];
         }
     }
 }

@@ -39,9 +39,7 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintBusiness
             dtSFApiInfo.Rows.Add(drSFApiInfo);
             dsRetailOrderID.Tables.Add(dtSFApiInfo);
 
-            string dd = KS2_ExpressEBill.FillExpressEBill(dsRetailOrderID, EBillType);
-
-            return dd;
+            return KS2_ExpressEBill.FillExpressEBill(dsRetailOrderID, EBillType);
         }
 
         //新版本接口
@@ -65,9 +63,7 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintBusiness
             dsRetailOrderID.Tables.Add(dtSFApiInfo);
 
             //新版本接口
-            DataTable dt = KS2_ExpressEBill.FillExpressEBillNew(dsRetailOrderID, EBillType, "").Result.Tables[0];
-
-            return dt;
+            return KS2_ExpressEBill.FillExpressEBillNew(dsRetailOrderID, EBillType, "").Result.Tables[0];
         }
 
         public override ResultDataTable Print(DataSet ds, string printerName, OperationMode OpMode, string lgcId)
