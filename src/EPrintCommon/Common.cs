@@ -60,9 +60,6 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintCommon
 
 
                         {
-                            var imageCurrentWidth = pi.ImageCurrentWidth;
-                            var imageCurrentHeight = pi.ImageCurrentHeight;
-
                             e.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
 
                             e.Graphics.InterpolationMode =
@@ -72,9 +69,8 @@ namespace Torvoza.Kingshop.EWaybillPrint.EPrintCommon
                                 System.Drawing.Drawing2D.CompositingQuality.HighQuality;
 
                             Rectangle destRect = new Rectangle(0, 0, e.PageBounds.Width, e.PageBounds.Height);
-                            Rectangle srcRect = new Rectangle(0, 0, imageCurrentWidth, imageCurrentHeight);  //将当前打印图的大小转换为目标大小
-                            var srcUnit = GraphicsUnit.Pixel;
-                            e.Graphics.DrawImage(pi.PrintImg, destRect, srcRect, srcUnit);
+                            Rectangle srcRect = new Rectangle(0, 0, pi.ImageCurrentWidth, pi.ImageCurrentHeight);  //将当前打印图的大小转换为目标大小
+                            e.Graphics.DrawImage(pi.PrintImg, destRect, srcRect, GraphicsUnit.Pixel);
                         }
 
                         if (printParam.Count > 0)
